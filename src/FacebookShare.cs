@@ -107,7 +107,7 @@ public class FacebookShare : MonoBehaviour
 		Debug.Log( "Successfully logged in to Facebook" );
 		// Publishing needs a second authorization after the read-permission login; the upload
 		// waits for its success event.
-		FacebookAndroid.reauthorizeWithPublishPermissions( new string[] { "publish_actions", "manage_friendlists" }, FacebookSessionDefaultAudience.FRIENDS );
+		FacebookAndroid.reauthorizeWithPublishPermissions( new string[] { "publish_actions", "manage_friendlists" }, FacebookSessionDefaultAudience.Friends );
 	}
 
 	void loginFailedEvent( P31Error error )
