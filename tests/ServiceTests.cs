@@ -29,16 +29,13 @@ public class ServiceTests : Play {
 
 	[Fact]
 	public void GameOverUnlocksAchievementsSavesKiipMomentsAndCapsFacebookScoresPerMode() {
-		var rounds = new[] {
-			new { mode = "btnClassic", score = 9000, achievements = "1 2", fb = 8000 },
-			new { mode = "btnClassic", score = 251, achievements = "1", fb = 251 },
-			new { mode = "btnClassic", score = 250, achievements = "", fb = 250 },
-			new { mode = "btnHacking", score = 620, achievements = "3 4", fb = 500 },
-			new { mode = "btnHacking", score = 101, achievements = "3", fb = 101 },
-			new { mode = "btnHacking", score = 50, achievements = "", fb = 50 },
-			new { mode = "btnDebug", score = 250, achievements = "5", fb = 250 },
-			new { mode = "btnDebug", score = 50, achievements = "", fb = 50 },
-			new { mode = "btnDebug", score = 600, achievements = "5 6", fb = 500 },
+		var rounds = new (string mode, int score, string achievements, bool kiip, int fb)[] {
+			("btnClassic", 250, "", false, 250), ("btnClassic", 251, "1", true, 251), ("btnClassic", 1500, "1", true, 1500),
+			("btnClassic", 1501, "1 2", true, 1501), ("btnClassic", 9000, "1 2", true, 8000),
+			("btnHacking", 50, "", false, 50), ("btnHacking", 51, "", true, 51), ("btnHacking", 100, "", true, 100),
+			("btnHacking", 101, "3", true, 101), ("btnHacking", 500, "3", true, 500), ("btnHacking", 501, "3 4", true, 500),
+			("btnDebug", 50, "", false, 50), ("btnDebug", 51, "5", true, 51), ("btnDebug", 250, "5", true, 250),
+			("btnDebug", 251, "5 6", true, 251), ("btnDebug", 600, "5 6", true, 500),
 		};
 		FieldInfo score = typeof(Game).GetField("m_score", BindingFlags.Instance | BindingFlags.NonPublic);
 		foreach (var round in rounds) {
@@ -52,7 +49,7 @@ public class ServiceTests : Play {
 			Answer(false);
 			string ids = string.Join(" ", Kept("achievement").Select(l => l.Substring("achievement YOUR_ACHIEVEMENT_ID_".Length, 1)));
 			Assert.Equal(round.achievements, ids);
-			Assert.Equal(round.achievements != "", Count("Kiip: moment saved: new_high_score") > moments);
+			Assert.Equal(round.kiip, Count("Kiip: moment saved: new_high_score") > moments);
 			Assert.Equal(round.fb, FacebookLeaderboard.myGameScore);
 			Assert.Contains("leaderboard YOUR_LEADERBOARD_ID_" + Menu.m_gameMode + "=" + round.score, Kept("leaderboard"));
 		}

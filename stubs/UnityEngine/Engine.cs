@@ -310,6 +310,9 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>
+		/// A pending Invoke is kept as a coroutine that only has an owner, a method and a due time.
+		/// </summary>
 		internal static void Invoke(MonoBehaviour owner, string name, float time) {
 			s_invokes.Add(new Coroutine { m_owner = owner, m_name = name, m_due = Time.time + time });
 		}

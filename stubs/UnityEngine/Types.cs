@@ -246,8 +246,7 @@ namespace UnityEngine {
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 	}
 
 	/// <summary>
