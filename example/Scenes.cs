@@ -55,10 +55,10 @@ public static class Scenes {
 		return canvas.transform;
 	}
 
-	static void MakeAds(out AdMobPlugin ads, out AdmobAndroid admob) {
+	static AdmobAndroid MakeAds(out AdMobPlugin ads) {
 		GameObject go = Make("Ads", null);
 		ads = go.AddComponent<AdMobPlugin>();
-		admob = go.AddComponent<AdmobAndroid>();
+		return go.AddComponent<AdmobAndroid>();
 	}
 
 	static void BuildMenu() {
@@ -66,8 +66,7 @@ public static class Scenes {
 		Add<TagManagerObject>("TagManagerObject", null);
 		Menu menu = Add<Menu>("Menu", null);
 		AdMobPlugin ads;
-		AdmobAndroid admob;
-		MakeAds(out ads, out admob);
+		AdmobAndroid admob = MakeAds(out ads);
 		admob.m_ad_acf_GO = MakeButton("btnAdACF", canvas, menu.OnClickAdACF, false).gameObject;
 		admob.m_ACF_status_txt = MakeText("txtACFStatus", admob.m_ad_acf_GO.transform, "Soon");
 
@@ -149,8 +148,7 @@ public static class Scenes {
 		AudioSource sound = GameObject.Find("AudioSource1").GetComponent<AudioSource>();
 		Score score = GameObject.Find("Score").GetComponent<Score>();
 		Game game = Add<Game>("Game", null);
-		AdmobAndroid admob;
-		MakeAds(out game.m_ads, out admob);
+		MakeAds(out game.m_ads);
 
 		game.m_black_spr = new Sprite("black");
 		game.m_white_spr = new Sprite("white");
