@@ -127,6 +127,8 @@ public static class Host {
 		Graphic graphic = go.GetComponent<Graphic>();
 		Button button = go.GetComponent<Button>();
 		AudioSource audio = go.GetComponent<AudioSource>();
+		RawImage raw = go.GetComponent<RawImage>();
+		Animator animator = go.GetComponent<Animator>();
 		if (text != null) {
 			line.Append(" \"" + text.text + "\"");
 		}
@@ -138,6 +140,15 @@ public static class Host {
 		}
 		if (!rect.localScale.Equals(Vector3.one)) {
 			line.Append(" scale=" + rect.localScale);
+		}
+		if (!rect.sizeDelta.Equals(new Vector2())) {
+			line.Append(" size=" + rect.sizeDelta);
+		}
+		if (raw != null && (raw.uvRect.x != 0f || raw.uvRect.y != 0f)) {
+			line.Append(" scroll=" + new Vector2(raw.uvRect.x, raw.uvRect.y));
+		}
+		if (animator != null && animator.speed != 1f) {
+			line.Append(" speed=" + animator.speed);
 		}
 		if (graphic != null && !graphic.color.Equals(Color.white)) {
 			line.Append(" color=" + graphic.color);

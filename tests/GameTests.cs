@@ -29,6 +29,9 @@ public class GameTests : Play {
 		Assert.Equal("2", Text("txtScore"));
 		Assert.Equal(1.1f, Get<Animator>("answer_1").speed, 3);
 		Assert.Equal(0.2f, (float)Field(Get<Game>("Game"), "m_cageSpeed"), 3);
+		Do("show");
+		Assert.Matches(@"answer_2 .*speed=1\.1\n", Output);
+		Assert.Contains("  head speed=", Output);
 
 		Answer(false);
 		Do("wait 1.2");

@@ -33,6 +33,9 @@ public class MenuTests : Play {
 		Assert.False(Shown("Settings"));
 		Assert.True(Shown("btnDebug"));
 		Assert.Equal(256f, Get<RectTransform>("btnSettings").sizeDelta.x);
+		Do("show");
+		Assert.Contains("  btnSettings size=(256, 256)\n", Output);
+		Assert.Contains("  Monitor scroll=(0, -0.", Output);
 	}
 
 	[Fact]
