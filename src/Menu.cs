@@ -363,6 +363,8 @@ public class Menu : MonoBehaviour
 		}
 		else 
 		{
+			// Stop any slide-in still running, so it cannot enable taps while the mode buttons come in.
+			StopCoroutine( "ShowSettingsButtons" );
 			// Hide settings buttons
 			HideSettings();
 
