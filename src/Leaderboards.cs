@@ -68,6 +68,7 @@ public class Leaderboards : MonoBehaviour
 	{
 		// Set before authenticate() so a success event for this request finds it.
 		leaderboardsClicked = true;
+		achievementsClicked = false;
 		bool signedIn = PlayGameServices.isSignedIn();
 		if( !signedIn )
 			PlayGameServices.authenticate();
@@ -80,6 +81,7 @@ public class Leaderboards : MonoBehaviour
 	public void OnClickAchievements()
 	{
 		achievementsClicked = true;
+		leaderboardsClicked = false;
 		bool signedIn = PlayGameServices.isSignedIn();
 		if( !signedIn )
 			PlayGameServices.authenticate();
