@@ -23,7 +23,7 @@ public class Game : MonoBehaviour
 
   public GameObject m_gameLost_GO;
 
-  private int m_currectAnswersClicked = 0;
+  private int m_correctAnswersClicked = 0;
   private int m_score = 0;
   public GameObject m_score_GO;
   public Text m_txtScore;
@@ -177,9 +177,9 @@ public class Game : MonoBehaviour
   private void CheckButtonScaleByAspect()
   {
     float aspect = 1.6f;
-    float aspect2 = Camera.main.GetComponent<Camera>().aspect;
-    if(aspect2 != 0.0f)
-      aspect = 1.0f / aspect2;
+    float cameraAspect = Camera.main.GetComponent<Camera>().aspect;
+    if(cameraAspect != 0.0f)
+      aspect = 1.0f / cameraAspect;
     if(aspect < 1.6f)
     {
       m_btn_zero.transform.localScale = new Vector3(0.75f, 0.75f, 1);
@@ -301,8 +301,8 @@ public class Game : MonoBehaviour
   /// </summary>
   private void UpdateCorrectAnswers()
   {
-    m_currectAnswersClicked++;
-    if(m_currectAnswersClicked % 2 == 0)
+    m_correctAnswersClicked++;
+    if(m_correctAnswersClicked % 2 == 0)
     {
       float capSpeed = 0.85f;
       if(Menu.m_gameMode == 1)
