@@ -132,17 +132,17 @@ public class Game : MonoBehaviour
 
     if(!m_gameStarted)
     {
-      bool t = false;
+      bool isTouchEnd = false;
       // The round only starts when a touch is lifted.
       if (Input.touchCount > 0)
       {
         if (Input.GetTouch(0).phase == TouchPhase.Ended)
         {
-          t = true;
+          isTouchEnd = true;
         }
       }
       
-      if(t)
+      if(isTouchEnd)
       {
         PlayBtnPressSound();
         m_overlay.GetComponent<Animator>().SetTrigger("fade_out");

@@ -167,17 +167,17 @@ public class Menu : MonoBehaviour
 		// While credits are open, any new touch anywhere closes them, not just the cancel button.
 		if( m_creditsShown )
 		{
-			bool isTouchEnd = false;
+			bool isTouchBegan = false;
 			if( Input.touchCount > 0 )
 			{
 				Touch touch = Input.GetTouch(0);
 				if( touch.phase == TouchPhase.Began )
 				{
-					isTouchEnd = true;
+					isTouchBegan = true;
 				}
 			}
 
-			if( isTouchEnd )
+			if( isTouchBegan )
 			{
 				OnClickCreditsCancel();
 			}
