@@ -12,7 +12,7 @@ public class FunctionArgs {
 /// Java object.
 /// </summary>
 public class TagManagerObject : GTM_Singleton<TagManagerObject> {
-	AndroidJavaObject javaTestManagetObject;
+	AndroidJavaObject javaTagManagerObject;
 
 
 	private string _containerId = string.Empty;
@@ -34,10 +34,10 @@ public class TagManagerObject : GTM_Singleton<TagManagerObject> {
 	// Use this for initialization
 	void Start () {
 		
-		AndroidJavaClass cls_Parser = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject activity = cls_Parser.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject activity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 		
-		javaTestManagetObject = new AndroidJavaObject("com.branovan.tagmanagerplugin.TagManagerObject", activity, containerId);
+		javaTagManagerObject = new AndroidJavaObject("com.branovan.tagmanagerplugin.TagManagerObject", activity, containerId);
 	}
 	
 	// Update is called once per frame
@@ -50,7 +50,7 @@ public class TagManagerObject : GTM_Singleton<TagManagerObject> {
 	/// </summary>
 	public string GetString(string key){
 		string value = null;
-		value = javaTestManagetObject.Call<string>("getString", new object[]{key});
+		value = javaTagManagerObject.Call<string>("getString", new object[]{key});
 		if (value == null) {
 			value = TagManagerSettings.Instance.stringDefaultValue;
 
@@ -62,19 +62,19 @@ public class TagManagerObject : GTM_Singleton<TagManagerObject> {
 		// The default is overwritten by the Java result on the next line, so it only matters if
 		// that call throws.
 		double value = TagManagerSettings.Instance.floatDefaultValue;
-		value = javaTestManagetObject.Call<double>("getDouble", new object[]{key});
+		value = javaTagManagerObject.Call<double>("getDouble", new object[]{key});
 		return value;
 	}		
 
 	public long GetLong(string key){
 		long value = TagManagerSettings.Instance.intDefaultValue;
-		value = javaTestManagetObject.Call<long>("getLong", new object[]{key});
+		value = javaTagManagerObject.Call<long>("getLong", new object[]{key});
 		return value;
 	}	
 
 	public bool GetBoolean(string key){
 		bool value = TagManagerSettings.Instance.boolDefaultValue;
-		value = javaTestManagetObject.Call<bool>("getBoolean", new object[]{key});
+		value = javaTagManagerObject.Call<bool>("getBoolean", new object[]{key});
 		return value;
 	}	
 }
