@@ -655,7 +655,6 @@ public class Game : MonoBehaviour
     m_answerInPlace = true;
     float scale = 1;
     m_cage_GO.transform.localScale = new Vector3(1, 1, 1);
-    Image img = m_cage_GO.GetComponent<Image>();
     m_imgCage.color = Color.green;
     // The box shrinks from 1 to 0.45, so time allowed is 0.55 / m_cageSpeed seconds. At the start
     // speed of 0.1 that is 5.5 s, and at the classic cap of 1 it is 0.55 s.
@@ -753,11 +752,6 @@ public class Game : MonoBehaviour
     {
       m_btnPressed = true;
       m_answerClicked = button;
-      bool answer = false;
-      if(m_answerClicked == m_currentAnswer)
-      {
-        answer = true;
-      }
       ResetCage();
     }
     if(Menu.m_gameMode == 2) // hacker

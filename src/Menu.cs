@@ -396,7 +396,7 @@ public class Menu : MonoBehaviour
 			// The component is looked up again every frame in case the button was replaced.
 			RectTransform rectTrans = m_btnSettings_GO.GetComponent<RectTransform>();
 
-			rectTrans.sizeDelta += (float) sign * new Vector2( speed * Time.deltaTime, speed * Time.deltaTime );
+			rectTrans.sizeDelta += sign * new Vector2( speed * Time.deltaTime, speed * Time.deltaTime );
 
 
 			if( rectTrans.sizeDelta.x > 300 )

@@ -49,8 +49,7 @@ public class TagManagerObject : GTM_Singleton<TagManagerObject> {
 	/// A null string from Java falls back to the configured string default.
 	/// </summary>
 	public string GetString(string key){
-		string value = null;
-		value = javaTagManagerObject.Call<string>("getString", new object[]{key});
+		string value = javaTagManagerObject.Call<string>("getString", new object[]{key});
 		if (value == null) {
 			value = TagManagerSettings.Instance.stringDefaultValue;
 
